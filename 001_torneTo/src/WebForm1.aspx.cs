@@ -16,7 +16,6 @@ using System.Web.UI.HtmlControls;
 using SourceCode.ServiceObjectModel.Core;
 using SourceCode.ServiceObjectModel.Server.Repository;
 using SourceCode.ServiceObjectModel.Server;
-using SourceCode.ServiceObjectModel.WebControls;
 
 namespace torneTo
 {
