@@ -1,0 +1,1 @@
+<%@ Application Inherits="torneTo.Global" Language="C#" %>
