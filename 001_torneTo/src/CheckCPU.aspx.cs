@@ -97,7 +97,7 @@ public class TimePlotter
 				{
 					MinValue=((Double)r[ValueColumnName]);
 				}
-				else if(((Double)r[ValueColumnName]>MaxValue))
+				if(((Double)r[ValueColumnName]>MaxValue))
 				{
 				   MaxValue =((Double)r[ValueColumnName]);
 				}
