@@ -26,6 +26,19 @@ namespace Tests
             return Browser.Text(browser.Get("Controls/Information.aspx"), "lblModules");
         }
 
+        // Clicks ibRunningComponents twice: the icon and the count change, then come back to the sample's.
+        void SwitchTwice(string url, string icon, string switchedIcon, string switchedCount)
+        {
+            string page = browser.Get(url);
+            Assert.Contains(icon, page);
+            page = browser.Post(url, page, "ibRunningComponents.x", "2", "ibRunningComponents.y", "2");
+            Assert.Contains(switchedIcon, page);
+            Assert.Equal(switchedCount, EnabledServices());
+            page = browser.Post(url, page, "ibRunningComponents.x", "2", "ibRunningComponents.y", "2");
+            Assert.Contains(icon, page);
+            Assert.Equal("4", EnabledServices());
+        }
+
         [Fact]
         public void The_tree_shows_templates_with_modules_and_methods_and_the_servers_parts_with_their_links()
         {
@@ -75,15 +88,7 @@ namespace Tests
         [Fact]
         public void Start_and_stop_of_a_component_switch_all_its_modules()
         {
-            string url = string.Format(Component, 1, "Sales");
-            string page = browser.Get(url);
-            Assert.Contains("component_stop.gif", page);
-            page = browser.Post(url, page, "ibRunningComponents.x", "2", "ibRunningComponents.y", "2");
-            Assert.Contains("component_run.gif", page);
-            Assert.Equal("2", EnabledServices());
-            page = browser.Post(url, page, "ibRunningComponents.x", "2", "ibRunningComponents.y", "2");
-            Assert.Contains("component_stop.gif", page);
-            Assert.Equal("4", EnabledServices());
+            SwitchTwice(string.Format(Component, 1, "Sales"), "component_stop.gif", "component_run.gif", "2");
         }
 
         [Fact]
@@ -121,15 +126,7 @@ namespace Tests
         [Fact]
         public void Start_and_stop_of_a_module_switch_it()
         {
-            string url = string.Format(Module, 2, "Invoices", "Sales");
-            string page = browser.Get(url);
-            Assert.Contains("component_run.gif", page);
-            page = browser.Post(url, page, "ibRunningComponents.x", "2", "ibRunningComponents.y", "2");
-            Assert.Contains("component_stop.gif", page);
-            Assert.Equal("5", EnabledServices());
-            page = browser.Post(url, page, "ibRunningComponents.x", "2", "ibRunningComponents.y", "2");
-            Assert.Contains("component_run.gif", page);
-            Assert.Equal("4", EnabledServices());
+            SwitchTwice(string.Format(Module, 2, "Invoices", "Sales"), "component_run.gif", "component_stop.gif", "5");
         }
 
         [Fact]
