@@ -62,6 +62,7 @@ namespace Tests
             string unused = browser.Get("Controls/ComponentDetails.aspx?id=e8a07b19-3c5d-4e2f-a6b4-90d1c2f3e4a5");
             Assert.Contains(">No dependencies<", unused);
             Assert.DoesNotContain(">APPSRV1<", unused);
+            Assert.Contains(">No dependencies<", browser.Get("Controls/ComponentDetails.aspx?id=00000000-0000-0000-0000-000000000000"));
         }
 
         [Fact]
@@ -73,6 +74,8 @@ namespace Tests
             Assert.Equal("Quality", Browser.Text(page, "lblSystem"));
             Assert.Equal("2", Selected(page));
             Assert.Contains("component_notall.gif", page);
+            browser.Get(string.Format(Component, 99, "Sales"));
+            Assert.EndsWith("/Controls/Empty.aspx", browser.Url.AbsoluteUri);
         }
 
         [Fact]
@@ -111,6 +114,11 @@ namespace Tests
             Assert.Equal("Quality", Browser.Text(page, "lblSystem"));
             Assert.Equal("2", Selected(page));
             Assert.Contains("component_stop.gif", page);
+            // Component 5 of the sample has no destination set.
+            page = browser.Get(string.Format(Module, 5, "Orders", "Backoffice"));
+            Assert.Equal("Orders", Browser.Text(page, "lblName"));
+            Assert.Equal("", Browser.Text(page, "lblSystem"));
+            Assert.Equal("", Selected(page));
         }
 
         [Fact]

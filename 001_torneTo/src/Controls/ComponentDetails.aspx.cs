@@ -131,7 +131,8 @@ namespace torneTo.Controls
 				{
 					foreach(ApplicationComponent acomponent in instance.Components)
 					{
-						if(acomponent.CodebaseId == component.SqlId)
+						// A Guid that names no template, such as a stale link, matches no use.
+						if(component != null && acomponent.CodebaseId == component.SqlId)
 						{
 							addApplicationServerInstance(server, instance);
 						}

@@ -131,6 +131,10 @@ namespace torneTo.Controls {
 		private void showDetails(ServiceObjectModelServerInformation localServerInfo, int codebaseId, string server, string appname) { 
 		
 			ApplicationComponent appcomponent = getComponent(localServerInfo, codebaseId, server,appname);
+			// A stale link names no registered component: the frame shows the empty page, as after a
+			// delete, and no click handler runs.
+			if (appcomponent == null)
+				Response.Redirect("Empty.aspx");
 			int allRunning = CheckRunningComponents(appcomponent);
 			// 0 running shows the run icon and offers to start; some running shows the partial
 			// icon but offers to stop; all running shows the stop icon. With 3 services and 1
@@ -162,7 +166,10 @@ namespace torneTo.Controls {
 			if (!IsPostBack) { 
 				tbDescription.Text = appcomponent.Description;
 				Destination dest = getDestinationByID(localServerInfo, appcomponent.DestinationId);
-				lblSystem.Text = dest.Name;
+				// A destination id that no connector holds leaves the label empty and nothing
+				// pre-selected.
+				if (dest != null)
+					lblSystem.Text = dest.Name;
 
 				// Only load the destionations when the drop-down-list is empty
 				if(ddDestinations.Items.Count == 0){
@@ -177,7 +184,7 @@ namespace torneTo.Controls {
 								ListItem item = new ListItem(name, value.ToString());
 								// Pre-selects the component's current destination by comparing
 								// SqlId.
-								if(dest.SqlId == d.SqlId){
+								if(dest != null && dest.SqlId == d.SqlId){
 									item.Selected = true;
 								}
 								ddDestinations.Items.Add(item);

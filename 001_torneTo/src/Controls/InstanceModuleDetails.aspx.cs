@@ -127,6 +127,10 @@ namespace torneTo.Controls
 			// The button shows the action it will perform: a disabled service gets the run icon
 			// and start prompt, an enabled one the stop icon and stop prompt.
 			ApplicationService service = getModule(localServerInfo, moduleId, module, server, appname);
+			// A stale link names no service: the frame shows the empty page, and no click handler
+			// runs.
+			if(service == null)
+				Response.Redirect("Empty.aspx");
 			if(!service.AccessEnabled)
 			{
 				ibRunningComponents.ImageUrl = "../icons/component_run.gif";
@@ -148,7 +152,10 @@ namespace torneTo.Controls
 				Destination currentDestination = getDestinationByID(localServerInfo, service.DestinationId);
 			
 				tbDescription.Text = service.Description;
-				lblSystem.Text = currentDestination.Name;
+				// A destination id that no connector holds leaves the label empty and nothing
+				// pre-selected.
+				if(currentDestination != null)
+					lblSystem.Text = currentDestination.Name;
 
 				// Items are added only while the list is empty, so entries are never added twice.
 				if (ddDestinations.Items.Count == 0)
@@ -172,7 +179,7 @@ namespace torneTo.Controls
 								
 								// The service's current destination is preselected, so saving
 								// without a change keeps it.
-								if (currentDestination.SqlId == destination.SqlId)
+								if (currentDestination != null && currentDestination.SqlId == destination.SqlId)
 								{
 									li.Selected = true;
 								}
