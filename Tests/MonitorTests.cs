@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Tests
@@ -11,7 +14,7 @@ namespace Tests
             browser = new Browser(site);
         }
 
-        void AssertJpeg()
+        internal static void AssertJpeg(Browser browser)
         {
             Assert.True(browser.Body.Length > 100);
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { browser.Body[0], browser.Body[1] });
@@ -21,9 +24,9 @@ namespace Tests
         public void The_cpu_chart_answers_with_an_image_each_time()
         {
             browser.Get("monitoring/CPUImage.aspx?reset=true");
-            AssertJpeg();
+            AssertJpeg(browser);
             browser.Get("monitoring/CPUImage.aspx");
-            AssertJpeg();
+            AssertJpeg(browser);
         }
 
         [Fact]
@@ -36,7 +39,36 @@ namespace Tests
             Assert.Contains("'MemoryImage.aspx?t='", page);
             Assert.DoesNotContain("CPUImage.aspx", page);
             browser.Get("monitoring/MemoryImage.aspx");
-            AssertJpeg();
+            AssertJpeg(browser);
+        }
+    }
+
+    // On a site of its own, so that its charts are the first that the site draws.
+    public class MonitorAtStartTests : IClassFixture<Site>
+    {
+        readonly Site site;
+
+        public MonitorAtStartTests(Site site)
+        {
+            this.site = site;
+        }
+
+        [Fact]
+        public void Charts_asked_for_at_once_all_answer_with_an_image()
+        {
+            ServicePointManager.DefaultConnectionLimit = 8;
+            var requests = new List<Task>();
+            for (int i = 0; i < 4; i++)
+                foreach (string chart in new[] { "CPUImage", "MemoryImage" })
+                {
+                    var viewer = new Browser(site);
+                    requests.Add(Task.Run(() =>
+                    {
+                        viewer.Get("monitoring/" + chart + ".aspx");
+                        MonitorTests.AssertJpeg(viewer);
+                    }));
+                }
+            Task.WaitAll(requests.ToArray());
         }
     }
 }

@@ -76,6 +76,7 @@ public class TimePlotter
 	public System.Drawing.Pen AxisPen = System.Drawing.Pens.Black;
 	public string TimeColumnName = "";
 	public string ValueColumnName = "";
+	static object DrawingLock = new object();
 
 	/// <summary>
 	/// Must run before drawPlot. It needs at least one row, since Rows[0] sets the window start.
@@ -134,6 +135,8 @@ public class TimePlotter
 		SF_Columnheader.Alignment=StringAlignment.Center;
 		Font CHeaderFont = new Font("Verdana", 8, FontStyle.Bold);
 		g.DrawString(PlotTitle, CHeaderFont, TitleBrush, new RectangleF(0, 0, ImageWidth, 20), SF_Columnheader);
+		CHeaderFont.Dispose();
+		SF_Columnheader.Dispose();
 
 		// For a 250x180 image with padding 25, the frame is 200x130 at (25,25), and the shadow is
 		// the same rectangle offset by 3 and 3 pixels larger.
@@ -142,6 +145,7 @@ public class TimePlotter
 
 		SolidBrush shadow = new SolidBrush(Color.FromArgb(GraphShadowAlpha, 0, 0, 0));
 		g.FillRectangle(shadow, graphShadowBounds);
+		shadow.Dispose();
 		g.FillRectangle(GraphBackgroundBrush, graphBounds);
 		g.DrawRectangle(System.Drawing.Pens.Black, graphBounds);
 
@@ -175,6 +179,7 @@ public class TimePlotter
 
 			g.DrawString(timeString, font, System.Drawing.Brushes.Black,
 				plotArea.Left + (int) ((double) i * xSpace) - (int)(size.Width / 2), plotArea.Bottom + font.Height);
+			font.Dispose();
 			}
 
 			double ySpace = plotArea.Height / YAxisMarkerCount;
@@ -191,6 +196,7 @@ public class TimePlotter
 				String yString = Math.Round(MinPlotValue + ((YAxisMarkerCount-i)*vSpace),2).ToString("0")+_suffix;
 				SizeF size = g.MeasureString(yString, font);
 				g.DrawString(yString, font, System.Drawing.Brushes.Black, plotArea.Left - (int) size.Width - 4, plotArea.Top + (int)((double) i * ySpace) - (int)font.Height/2-1);
+				font.Dispose();
 			}
 
 			// 1,200,000,000 ticks / 165 pixels = 7,272,727 ticks (about 0.73 s) per pixel column.
@@ -249,18 +255,25 @@ public class TimePlotter
 	/// <returns></returns>
 	public System.IO.MemoryStream generatePlotImage()
 	{
-		// This order matters: getMinMax fills the ranges and time window that drawPlot scales by.
-		getMinMax();
-		Bitmap bmp=new Bitmap(ImageWidth,ImageHeight, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-		Graphics g = System.Drawing.Graphics.FromImage(bmp);
-		drawPlot(g);
+		// Under Mono, libgdiplus can't draw text on two threads at once, so charts of concurrent
+		// requests are drawn one at a time.
+		lock(DrawingLock)
+		{
+			// This order matters: getMinMax fills the ranges and time window that drawPlot scales by.
+			getMinMax();
+			Bitmap bmp=new Bitmap(ImageWidth,ImageHeight, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			Graphics g = System.Drawing.Graphics.FromImage(bmp);
+			drawPlot(g);
 
-		//Now generate the image...
-		System.IO.MemoryStream ImageStream = new System.IO.MemoryStream();
-		// The bitmap is encoded as JPEG, and the stream position is left at the end. Callers use
-		// ToArray, which reads the whole buffer regardless of position.
-		bmp.Save(ImageStream,System.Drawing.Imaging.ImageFormat.Jpeg);
-		return ImageStream;
+			//Now generate the image...
+			System.IO.MemoryStream ImageStream = new System.IO.MemoryStream();
+			// The bitmap is encoded as JPEG, and the stream position is left at the end. Callers use
+			// ToArray, which reads the whole buffer regardless of position.
+			bmp.Save(ImageStream,System.Drawing.Imaging.ImageFormat.Jpeg);
+			g.Dispose();
+			bmp.Dispose();
+			return ImageStream;
+		}
 	}
 }
 
@@ -272,6 +285,7 @@ namespace torneTo
 	public class CPUImage : System.Web.UI.Page
 	{
 		TimePlotter ExamplePlot = new TimePlotter();
+		static object CPULock = new object();
 		public class MeasurePoint
 		{
 			private DateTime _time;
@@ -308,28 +322,32 @@ namespace torneTo
 			if(Cache["CPU"]==null) Cache["CPU"]=new ArrayList();
 			DateTime now = DateTime.Now;
 			ArrayList cpulist = (ArrayList)Cache["CPU"];
-			// A lone point more than 10 seconds old starts a fresh list, so an idle gap isn't
-			// drawn as part of the chart.
-			if(cpulist.Count==1 && ((MeasurePoint)cpulist[0]).time<DateTime.Now.AddSeconds(-10))
+			// Requests share the cached list, so each change and read of it holds this lock.
+			lock(CPULock)
 			{
-				cpulist = new ArrayList();
-			}
-			int i = 0;
-			ArrayList postDelete = new ArrayList();
-			foreach(MeasurePoint p in cpulist)
-			{
-				if(p.time<now.AddMinutes(-2)) 
+				// A lone point more than 10 seconds old starts a fresh list, so an idle gap isn't
+				// drawn as part of the chart.
+				if(cpulist.Count==1 && ((MeasurePoint)cpulist[0]).time<DateTime.Now.AddSeconds(-10))
 				{
-					postDelete.Add(i);
+					cpulist = new ArrayList();
 				}
-				i++;
-			}
-			// Stale indexes are removed from the highest down, so earlier indexes still point at
-			// the right items.
-			postDelete.Reverse();
-			foreach(int k in postDelete)
-			{
-				cpulist.RemoveAt(k);
+				int i = 0;
+				ArrayList postDelete = new ArrayList();
+				foreach(MeasurePoint p in cpulist)
+				{
+					if(p.time<now.AddMinutes(-2)) 
+					{
+						postDelete.Add(i);
+					}
+					i++;
+				}
+				// Stale indexes are removed from the highest down, so earlier indexes still point at
+				// the right items.
+				postDelete.Reverse();
+				foreach(int k in postDelete)
+				{
+					cpulist.RemoveAt(k);
+				}
 			}
 			CounterSample sample1=new CounterSample();
 			PerformanceCounter cpu = new PerformanceCounter();
@@ -338,55 +356,65 @@ namespace torneTo
 			// "_Total" is the instance combining all processors, and "." is the local machine.
 			cpu.InstanceName = "_Total";
 			cpu.MachineName = ".";
-			sample1=cpu.NextSample();
-			// "% Processor Time" is worked out from the difference between two samples, so the
-			// second sample one second later gives the load over that second.
-			System.Threading.Thread.Sleep(1000);
-			float percentage = CounterSample.Calculate(sample1,cpu.NextSample());
-			MeasurePoint q = new MeasurePoint(DateTime.Now,Convert.ToDouble(percentage));
-			cpu.Close();
-			cpulist.Add(q);
-			Cache["CPU"]=cpulist;
-
-			DataSet DSample = new DataSet();
-
-			DataTable tExample = new DataTable("example_table");
-			tExample.Columns.Add("time",typeof(DateTime));
-			tExample.Columns.Add("value",typeof(Double));
-			
-			for(int k=0; k<cpulist.Count; k++)
+			MeasurePoint q;
+			try
 			{
-				// Sample-Line -> for Time-Plotting
-				DataRow rExample = tExample.NewRow();
-
-				rExample["time"] = ((MeasurePoint)cpulist[k]).time;
-				rExample["value"] = ((MeasurePoint)cpulist[k]).percentage;
-				
-				tExample.Rows.Add(rExample);
+				sample1=cpu.NextSample();
+				// "% Processor Time" is worked out from the difference between two samples, so the
+				// second sample one second later gives the load over that second.
+				System.Threading.Thread.Sleep(1000);
+				float percentage = CounterSample.Calculate(sample1,cpu.NextSample());
+				q = new MeasurePoint(DateTime.Now,Convert.ToDouble(percentage));
 			}
+			finally
+			{
+				cpu.Close();
+			}
+			lock(CPULock)
+			{
+				cpulist.Add(q);
+				Cache["CPU"]=cpulist;
 
-			DSample.Tables.Add(tExample);
+				DataSet DSample = new DataSet();
 
-			// Set Options for TimePlot
-			DataView dvExample = (DataView) DSample.Tables[0].DefaultView;
-			ExamplePlot.PlotTitle="";
-			// A fixed 0..100 scale makes getMinMax skip the data scan.
-			ExamplePlot._maxvalue = 100;
-			ExamplePlot._minvalue = 0;
-			ExamplePlot._suffix="%";
-			ExamplePlot.ImageAlt="";
-			ExamplePlot.DataSource = dvExample;
-			ExamplePlot.TimeColumnName = "time";
-			ExamplePlot.ValueColumnName = "value";
-			ExamplePlot.PlotPaddingLeft=15;
-			ExamplePlot.ImageHeight=180;
-			ExamplePlot.ImageWidth=250;
-			ExamplePlot.percentage=true;
+				DataTable tExample = new DataTable("example_table");
+				tExample.Columns.Add("time",typeof(DateTime));
+				tExample.Columns.Add("value",typeof(Double));
+			
+				for(int k=0; k<cpulist.Count; k++)
+				{
+					// Sample-Line -> for Time-Plotting
+					DataRow rExample = tExample.NewRow();
+
+					rExample["time"] = ((MeasurePoint)cpulist[k]).time;
+					rExample["value"] = ((MeasurePoint)cpulist[k]).percentage;
+				
+					tExample.Rows.Add(rExample);
+				}
+
+				DSample.Tables.Add(tExample);
+
+				// Set Options for TimePlot
+				DataView dvExample = (DataView) DSample.Tables[0].DefaultView;
+				ExamplePlot.PlotTitle="";
+				// A fixed 0..100 scale makes getMinMax skip the data scan.
+				ExamplePlot._maxvalue = 100;
+				ExamplePlot._minvalue = 0;
+				ExamplePlot._suffix="%";
+				ExamplePlot.ImageAlt="";
+				ExamplePlot.DataSource = dvExample;
+				ExamplePlot.TimeColumnName = "time";
+				ExamplePlot.ValueColumnName = "value";
+				ExamplePlot.PlotPaddingLeft=15;
+				ExamplePlot.ImageHeight=180;
+				ExamplePlot.ImageWidth=250;
+				ExamplePlot.percentage=true;
+			}
 						
 			//Now generate the image...
 			this.Page.Response.Clear();
 			Response.ClearContent();
-			Response.ContentType="image/png";
+			Response.ContentType="image/jpeg";
 			Response.BinaryWrite(ExamplePlot.generatePlotImage().ToArray());		
 			Response.End();
 		}

@@ -1,5 +1,5 @@
 /*
- * Serves a PNG-typed chart of available memory over the last two minutes. Each request reads one
+ * Serves a JPEG chart of available memory over the last two minutes. Each request reads one
  * sample from the "Memory\Available MBytes" performance counter and adds it to an ArrayList kept
  * in the application Cache under "Memory". It then drops points older than two minutes, copies the
  * rest into a DataTable and hands that to TimePlotter, whose image bytes become the whole
@@ -24,6 +24,7 @@ namespace torneTo
 	public class MemoryImage : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 	{
 		TimePlotter ExamplePlot = new TimePlotter();
+		static object MemoryLock = new object();
 		/// <summary>
 		/// One timestamped sample; here "percentage" holds megabytes, not a percent.
 		/// </summary>
@@ -59,31 +60,35 @@ namespace torneTo
 			if(Cache["Memory"]==null) Cache["Memory"]=new ArrayList();
 			DateTime now = DateTime.Now;
 			ArrayList cpulist = (ArrayList)Cache["Memory"];
-			// A lone point more than 10 seconds old means the chart was idle, so a new empty list
-			// is used. It replaces the cached list only when stored back at the end.
-			if(cpulist.Count==1 && ((MeasurePoint)cpulist[0]).time<DateTime.Now.AddSeconds(-10))
+			// Requests share the cached list, so each change and read of it holds this lock.
+			lock(MemoryLock)
 			{
-				cpulist = new ArrayList();
-			}
-			int i = 0;
-			// Indexes are collected first because removing items inside the foreach would
-			// invalidate the enumerator.
-			ArrayList postDelete = new ArrayList();
-			foreach(MeasurePoint p in cpulist)
-			{
-				if(p.time<now.AddMinutes(-2)) 
+				// A lone point more than 10 seconds old means the chart was idle, so a new empty list
+				// is used. It replaces the cached list only when stored back at the end.
+				if(cpulist.Count==1 && ((MeasurePoint)cpulist[0]).time<DateTime.Now.AddSeconds(-10))
 				{
-					postDelete.Add(i);
+					cpulist = new ArrayList();
 				}
-				i++;
-			}
-			// Removing the highest index first keeps the lower collected indexes pointing at the
-			// same items. For example, with stale indexes 0 and 1, removing 1 and then 0 works,
-			// but removing 0 first would shift the item at 1 down.
-			postDelete.Reverse();
-			foreach(int k in postDelete)
-			{
-				cpulist.RemoveAt(k);
+				int i = 0;
+				// Indexes are collected first because removing items inside the foreach would
+				// invalidate the enumerator.
+				ArrayList postDelete = new ArrayList();
+				foreach(MeasurePoint p in cpulist)
+				{
+					if(p.time<now.AddMinutes(-2)) 
+					{
+						postDelete.Add(i);
+					}
+					i++;
+				}
+				// Removing the highest index first keeps the lower collected indexes pointing at the
+				// same items. For example, with stale indexes 0 and 1, removing 1 and then 0 works,
+				// but removing 0 first would shift the item at 1 down.
+				postDelete.Reverse();
+				foreach(int k in postDelete)
+				{
+					cpulist.RemoveAt(k);
+				}
 			}
 			CounterSample sample1=new CounterSample();
 			PerformanceCounter cpu = new PerformanceCounter();
@@ -91,64 +96,74 @@ namespace torneTo
 			cpu.CounterName = "Available MBytes";
 			// Two samples taken one second apart are passed to CounterSample.Calculate. This
 			// blocks the request for that second.
-			sample1=cpu.NextSample();
-			System.Threading.Thread.Sleep(1000);
-			float percentage = CounterSample.Calculate(sample1,cpu.NextSample());
-			MeasurePoint q = new MeasurePoint(DateTime.Now,Convert.ToDouble(percentage));
-			cpu.Close();
-			cpulist.Add(q);
-			Cache["Memory"]=cpulist;
+			MeasurePoint q;
+			try
+			{
+				sample1=cpu.NextSample();
+				System.Threading.Thread.Sleep(1000);
+				float percentage = CounterSample.Calculate(sample1,cpu.NextSample());
+				q = new MeasurePoint(DateTime.Now,Convert.ToDouble(percentage));
+			}
+			finally
+			{
+				cpu.Close();
+			}
+			lock(MemoryLock)
+			{
+				cpulist.Add(q);
+				Cache["Memory"]=cpulist;
 
-			DataSet DSample = new DataSet();
+				DataSet DSample = new DataSet();
 
-			DataTable tExample = new DataTable("example_table");
-			tExample.Columns.Add("time",typeof(DateTime));
-			tExample.Columns.Add("value",typeof(Double));
+				DataTable tExample = new DataTable("example_table");
+				tExample.Columns.Add("time",typeof(DateTime));
+				tExample.Columns.Add("value",typeof(Double));
 			
-			for(int k=0; k<cpulist.Count; k++)
-			{
-				// Sample-Line -> for Time-Plotting
-				DataRow rExample = tExample.NewRow();
+				for(int k=0; k<cpulist.Count; k++)
+				{
+					// Sample-Line -> for Time-Plotting
+					DataRow rExample = tExample.NewRow();
 
-				rExample["time"] = ((MeasurePoint)cpulist[k]).time;
-				rExample["value"] = ((MeasurePoint)cpulist[k]).percentage;
+					rExample["time"] = ((MeasurePoint)cpulist[k]).time;
+					rExample["value"] = ((MeasurePoint)cpulist[k]).percentage;
 				
-				tExample.Rows.Add(rExample);
-			}
-
-			DSample.Tables.Add(tExample);
-
-			// Set Options for TimePlot
-			DataView dvExample = (DataView) DSample.Tables[0].DefaultView;
-			double mini = 0;
-			double maxi = 0;
-			// The scan starts from 0, so maxi is never negative and the lower bound stays 0.
-			foreach (MeasurePoint v in cpulist)
-			{
-				if(v.percentage>maxi) 
-					{
-					maxi = v.percentage;
+					tExample.Rows.Add(rExample);
 				}
+
+				DSample.Tables.Add(tExample);
+
+				// Set Options for TimePlot
+				DataView dvExample = (DataView) DSample.Tables[0].DefaultView;
+				double mini = 0;
+				double maxi = 0;
+				// The scan starts from 0, so maxi is never negative and the lower bound stays 0.
+				foreach (MeasurePoint v in cpulist)
+				{
+					if(v.percentage>maxi) 
+						{
+						maxi = v.percentage;
+					}
+				}
+				ExamplePlot.percentage=false;
+				ExamplePlot.PlotTitle="";
+				ExamplePlot.ImageAlt="";
+				ExamplePlot.DataSource = dvExample;
+				ExamplePlot.TimeColumnName = "time";
+				ExamplePlot.ValueColumnName = "value";
+				ExamplePlot.PlotPaddingLeft=15;
+				ExamplePlot.ImageHeight=180;
+				ExamplePlot.ImageWidth=250;
+				ExamplePlot._minvalue=mini;
+				// Adds one twenty-fifth (4%) of headroom, e.g. maxi 2000 gives 2080. If every value is
+				// 0, _maxvalue stays 0 and TimePlotter scans the rows for its range instead.
+				ExamplePlot._maxvalue=maxi+maxi/25;
+				ExamplePlot._suffix="MB";
 			}
-			ExamplePlot.percentage=false;
-			ExamplePlot.PlotTitle="";
-			ExamplePlot.ImageAlt="";
-			ExamplePlot.DataSource = dvExample;
-			ExamplePlot.TimeColumnName = "time";
-			ExamplePlot.ValueColumnName = "value";
-			ExamplePlot.PlotPaddingLeft=15;
-			ExamplePlot.ImageHeight=180;
-			ExamplePlot.ImageWidth=250;
-			ExamplePlot._minvalue=mini;
-			// Adds one twenty-fifth (4%) of headroom, e.g. maxi 2000 gives 2080. If every value is
-			// 0, _maxvalue stays 0 and TimePlotter scans the rows for its range instead.
-			ExamplePlot._maxvalue=maxi+maxi/25;
-			ExamplePlot._suffix="MB";
 						
 			//Now generate the image...
 			this.Page.Response.Clear();
 			Response.ClearContent();
-			Response.ContentType="image/png";
+			Response.ContentType="image/jpeg";
 			Response.BinaryWrite(ExamplePlot.generatePlotImage().ToArray());		
 			// Ends the response so nothing after the image bytes is rendered.
 			Response.End();
