@@ -41,8 +41,8 @@ namespace torneTo.Controls
 
 		private void LoadComponents(string server)
 		{
-			// Any failure while loading or building ends the method silently, leaving the tree
-			// empty or holding only the nodes added before the failure.
+			// Any failure while loading or building ends the method, leaving the nodes added
+			// before the failure and a node that shows the failure's message.
 			try
 			{
 				ServiceObjectModelComponentRepository deInfo = new ServiceObjectModelComponentRepository();
@@ -68,8 +68,9 @@ namespace torneTo.Controls
 				// add componentconfigurations
 				showRepository(tinetserver,serverInfo);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				tvAssemblies.Nodes.Add(new TreeNode(ex.Message));
 			}
 		}
 
