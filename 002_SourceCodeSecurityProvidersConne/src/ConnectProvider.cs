@@ -113,8 +113,8 @@ namespace SourceCode.Security.Providers.ConnectProvider
 
 
         /// <summary>
-        /// Scans every connector, destination class and destination for a matching name, takes its
-        /// SqlId, then runs the same test connection as the ID overload.
+        /// Scans the connectors, destination classes and destinations for the first matching name,
+        /// takes its SqlId, then runs the same test connection as the ID overload.
         /// </summary>
         private bool CheckCredentials(string destinationdata, string UserName, string Password)
         {
@@ -138,11 +138,12 @@ namespace SourceCode.Security.Providers.ConnectProvider
                             if (DestinationDisplayName.ToLower() == d.Name.ToLower())
                             {
                                 DestinationID = d.SqlId;
-                                break;
+                                goto DestinationFound;
                             }
                         }
                     }
                 }
+            DestinationFound:
                 SOMFunctionAPI = new ServiceObjectModelFunctionApi();
                 RemotingConnection cnn = new RemotingConnection();
                 cnn.isLocalRunning = true;
@@ -152,7 +153,6 @@ namespace SourceCode.Security.Providers.ConnectProvider
                 SOMFunctionAPI.SetConnection(cnn, securityToken);
 
                 connected = SOMFunctionAPI.TestConnection();
-                ((ServiceItem)SOMFunctionAPI).ReleaseConnection();
             }
             catch (Exception ex)
             {
@@ -161,6 +161,14 @@ namespace SourceCode.Security.Providers.ConnectProvider
                     _logger.LogErrorMessage("ConnectProvider", ex.Message);
                 }
                 connected = false;
+            }
+            finally
+            {
+                // A test connection that throws is released too.
+                if (SOMFunctionAPI != null)
+                {
+                    ((ServiceItem)SOMFunctionAPI).ReleaseConnection();
+                }
             }
             return connected;
         }
