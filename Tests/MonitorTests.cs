@@ -54,7 +54,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Charts_asked_for_at_once_all_answer_with_an_image()
+        public async Task Charts_asked_for_at_once_all_answer_with_an_image()
         {
             ServicePointManager.DefaultConnectionLimit = 8;
             var requests = new List<Task>();
@@ -68,7 +68,7 @@ namespace Tests
                         MonitorTests.AssertJpeg(viewer);
                     }));
                 }
-            Task.WaitAll(requests.ToArray());
+            await Task.WhenAll(requests);
         }
     }
 }
