@@ -88,7 +88,7 @@ namespace torneTo.Controls {
 		/////////////////////////////////////////
 		// Loads the application component
 		/////////////////////////////////////////
-		private ApplicationComponent getComponent(ServiceObjectModelServerInformation localServerInfo, int codebaseId, string server, string appname) {
+		private ApplicationComponent getComponent(ServiceObjectModelServerInformation localServerInfo, int componentId, string server, string appname) {
 			// Matches server name, instance name and component Id in that order, with exact string
 			// comparison, and returns the first hit, or null when nothing matches.
 			foreach (ApplicationServer svr in localServerInfo.ApplicationServers) { 			
@@ -96,7 +96,7 @@ namespace torneTo.Controls {
 					foreach (ApplicationInstance inst in svr.Instances) { 			
 						if (inst.Name == appname) {		 
 							foreach (ApplicationComponent c in inst.Components) {			
-								if (c.Id == codebaseId) {
+								if (c.Id == componentId) {
 									return c;			
 								}
 							}
@@ -128,9 +128,9 @@ namespace torneTo.Controls {
 		/////////////////////////////////////////
 		// Loads the component that is currently being edited
 		/////////////////////////////////////////
-		private void showDetails(ServiceObjectModelServerInformation localServerInfo, int codebaseId, string server, string appname) { 
+		private void showDetails(ServiceObjectModelServerInformation localServerInfo, int componentId, string server, string appname) { 
 		
-			ApplicationComponent appcomponent = getComponent(localServerInfo, codebaseId, server,appname);
+			ApplicationComponent appcomponent = getComponent(localServerInfo, componentId, server,appname);
 			// A stale link names no registered component: the frame shows the empty page, as after a
 			// delete, and no click handler runs.
 			if (appcomponent == null)

@@ -68,7 +68,7 @@ namespace torneTo.Controls
 		/// returns null when nothing matches. For example, server "S1", app "A", id 3 and module
 		/// "M" pick service M of component 3 in instance A on S1.
 		/// </summary>
-		private ApplicationService getModule(ServiceObjectModelServerInformation localServerInfo, int moduleId, string module, string server, string appname)
+		private ApplicationService getModule(ServiceObjectModelServerInformation localServerInfo, int componentId, string module, string server, string appname)
 		{
 			foreach(ApplicationServer appserver in localServerInfo.ApplicationServers)
 			{
@@ -80,7 +80,7 @@ namespace torneTo.Controls
 						{
 							foreach(ApplicationComponent component in instance.Components)
 							{
-								if(component.Id == moduleId)
+								if(component.Id == componentId)
 								{
 									foreach(ApplicationService service in component.Services)
 									{
@@ -122,11 +122,11 @@ namespace torneTo.Controls
 			return null;
 		}
 
-		private void showDetails(ServiceObjectModelServerInformation localServerInfo, int moduleId, string module, string server, string appname)
+		private void showDetails(ServiceObjectModelServerInformation localServerInfo, int componentId, string module, string server, string appname)
 		{
 			// The button shows the action it will perform: a disabled service gets the run icon
 			// and start prompt, an enabled one the stop icon and stop prompt.
-			ApplicationService service = getModule(localServerInfo, moduleId, module, server, appname);
+			ApplicationService service = getModule(localServerInfo, componentId, module, server, appname);
 			// A stale link names no service: the frame shows the empty page, and no click handler
 			// runs.
 			if(service == null)
