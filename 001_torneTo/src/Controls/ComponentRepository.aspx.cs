@@ -45,9 +45,9 @@ namespace torneTo.Controls
 			// before the failure and a node that shows the failure's message.
 			try
 			{
-				ServiceObjectModelComponentRepository deInfo = new ServiceObjectModelComponentRepository();
+				ServiceObjectModelComponentRepository repository = new ServiceObjectModelComponentRepository();
 
-				serverinfo.ServiceObjectModelServerInformation serverInfo = deInfo.GetComponentRepository(
+				serverinfo.ServiceObjectModelServerInformation serverInfo = repository.GetComponentRepository(
 									true,
 									null,
 									ServiceObjectModelComponentRepository.LoadAllTypes);

@@ -34,20 +34,19 @@ namespace torneTo.controls
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
 			// information
-			ServiceObjectModelComponentRepository deInfo = new ServiceObjectModelComponentRepository();
+			ServiceObjectModelComponentRepository repository = new ServiceObjectModelComponentRepository();
 			
-			serverinfo.ServiceObjectModelServerInformation serverInfo = deInfo.GetComponentRepository(true,null,ServiceObjectModelComponentRepository.LoadAllTypes);
+			serverinfo.ServiceObjectModelServerInformation serverInfo = repository.GetComponentRepository(true,null,ServiceObjectModelComponentRepository.LoadAllTypes);
 
  
 
-			int modCount = 0;
-			int methodCount = 0;
+			int instanceCount = 0;
+			int enabledServiceCount = 0;
 
 			foreach (serverinfo.ApplicationServer server in serverInfo.ApplicationServers) 
 			{
- 				// modCount holds instance totals, not modules; two servers with 3 and 1 instances
- 				// give 4, which is shown in lblAppInstances.
- 				modCount += server.Instances.Count;
+ 				// Two servers with 3 and 1 instances give 4, which is shown in lblAppInstances.
+ 				instanceCount += server.Instances.Count;
 
 				foreach (serverinfo.ApplicationInstance instance in server.Instances)
 				{
@@ -55,10 +54,10 @@ namespace torneTo.controls
 					{
 						foreach (serverinfo.ApplicationService service in component.Services)
 						{
-  							// Services with AccessEnabled false are skipped, so methodCount, which
-  							// is shown in lblModules, counts only enabled services.
+  							// Services with AccessEnabled false are skipped, so lblModules shows
+  							// only enabled services.
   							if(service.AccessEnabled) 
-								methodCount += 1;
+								enabledServiceCount += 1;
 						}
 					}
 				}
@@ -76,8 +75,8 @@ namespace torneTo.controls
 
 			// With no servers or connectors every label shows 0, because the loops never run.
 			lblAppServer.Text = serverInfo.ApplicationServers.Count.ToString();
-			lblAppInstances.Text = modCount.ToString();
-			lblModules.Text = methodCount.ToString();
+			lblAppInstances.Text = instanceCount.ToString();
+			lblModules.Text = enabledServiceCount.ToString();
 			lblBackend.Text = destinationCount.ToString();
 	 
 		}
