@@ -59,21 +59,21 @@ namespace torneTo
 			
 			if(Cache["Memory"]==null) Cache["Memory"]=new ArrayList();
 			DateTime now = DateTime.Now;
-			ArrayList cpulist = (ArrayList)Cache["Memory"];
+			ArrayList memorylist = (ArrayList)Cache["Memory"];
 			// Requests share the cached list, so each change and read of it holds this lock.
 			lock(MemoryLock)
 			{
 				// A lone point more than 10 seconds old means the chart was idle, so a new empty list
 				// is used. It replaces the cached list only when stored back at the end.
-				if(cpulist.Count==1 && ((MeasurePoint)cpulist[0]).time<DateTime.Now.AddSeconds(-10))
+				if(memorylist.Count==1 && ((MeasurePoint)memorylist[0]).time<DateTime.Now.AddSeconds(-10))
 				{
-					cpulist = new ArrayList();
+					memorylist = new ArrayList();
 				}
 				int i = 0;
 				// Indexes are collected first because removing items inside the foreach would
 				// invalidate the enumerator.
 				ArrayList postDelete = new ArrayList();
-				foreach(MeasurePoint p in cpulist)
+				foreach(MeasurePoint p in memorylist)
 				{
 					if(p.time<now.AddMinutes(-2)) 
 					{
@@ -87,31 +87,31 @@ namespace torneTo
 				postDelete.Reverse();
 				foreach(int k in postDelete)
 				{
-					cpulist.RemoveAt(k);
+					memorylist.RemoveAt(k);
 				}
 			}
 			CounterSample sample1=new CounterSample();
-			PerformanceCounter cpu = new PerformanceCounter();
-			cpu.CategoryName = "Memory";
-			cpu.CounterName = "Available MBytes";
+			PerformanceCounter memory = new PerformanceCounter();
+			memory.CategoryName = "Memory";
+			memory.CounterName = "Available MBytes";
 			// Two samples taken one second apart are passed to CounterSample.Calculate. This
 			// blocks the request for that second.
 			MeasurePoint q;
 			try
 			{
-				sample1=cpu.NextSample();
+				sample1=memory.NextSample();
 				System.Threading.Thread.Sleep(1000);
-				float percentage = CounterSample.Calculate(sample1,cpu.NextSample());
+				float percentage = CounterSample.Calculate(sample1,memory.NextSample());
 				q = new MeasurePoint(DateTime.Now,Convert.ToDouble(percentage));
 			}
 			finally
 			{
-				cpu.Close();
+				memory.Close();
 			}
 			lock(MemoryLock)
 			{
-				cpulist.Add(q);
-				Cache["Memory"]=cpulist;
+				memorylist.Add(q);
+				Cache["Memory"]=memorylist;
 
 				DataSet DSample = new DataSet();
 
@@ -119,13 +119,13 @@ namespace torneTo
 				tExample.Columns.Add("time",typeof(DateTime));
 				tExample.Columns.Add("value",typeof(Double));
 			
-				for(int k=0; k<cpulist.Count; k++)
+				for(int k=0; k<memorylist.Count; k++)
 				{
 					// Sample-Line -> for Time-Plotting
 					DataRow rExample = tExample.NewRow();
 
-					rExample["time"] = ((MeasurePoint)cpulist[k]).time;
-					rExample["value"] = ((MeasurePoint)cpulist[k]).percentage;
+					rExample["time"] = ((MeasurePoint)memorylist[k]).time;
+					rExample["value"] = ((MeasurePoint)memorylist[k]).percentage;
 				
 					tExample.Rows.Add(rExample);
 				}
@@ -137,7 +137,7 @@ namespace torneTo
 				double mini = 0;
 				double maxi = 0;
 				// The scan starts from 0, so maxi is never negative and the lower bound stays 0.
-				foreach (MeasurePoint v in cpulist)
+				foreach (MeasurePoint v in memorylist)
 				{
 					if(v.percentage>maxi) 
 						{
