@@ -163,22 +163,22 @@ public class TimePlotter
 		double xSpace = plotArea.Width / XAxisMarkerCount;
 		// Two minutes is 1,200,000,000 ticks, so 5 markers give labels every 24 seconds; with the
 		// "HH:mm" format neighbouring labels can read the same.
-		long tSpace = (MaxTime.Ticks-MinTime.Ticks)/ (long) XAxisMarkerCount;
+		long tSpace = (MaxTime.Ticks-MinTime.Ticks)/ XAxisMarkerCount;
 
 
 		for(int i=0;i<=XAxisMarkerCount;i++)
 		{
-			g.DrawLine(AxisPen, plotArea.Left + (int) ((double) i * xSpace), plotArea.Bottom,
-				plotArea.Left + (int) ((double) i * xSpace), plotArea.Bottom + 3);
+			g.DrawLine(AxisPen, plotArea.Left + (int) (i * xSpace), plotArea.Bottom,
+				plotArea.Left + (int) (i * xSpace), plotArea.Bottom + 3);
 
 			Font font = new Font("Verdana", 6); 
 
-			DateTime thisTime = MinTime.AddTicks((long)i*tSpace);
+			DateTime thisTime = MinTime.AddTicks(i*tSpace);
 			String timeString = thisTime.ToString(TimeFormatString);
 			SizeF size = g.MeasureString(timeString, font);
 
 			g.DrawString(timeString, font, System.Drawing.Brushes.Black,
-				plotArea.Left + (int) ((double) i * xSpace) - (int)(size.Width / 2), plotArea.Bottom + font.Height);
+				plotArea.Left + (int) (i * xSpace) - (int)(size.Width / 2), plotArea.Bottom + font.Height);
 			font.Dispose();
 			}
 
@@ -188,14 +188,14 @@ public class TimePlotter
 			double vSpace = (MaxPlotValue-MinPlotValue) / YAxisMarkerCount;
 			for(int i=0;i<=YAxisMarkerCount;i++)
 			{
-				g.DrawLine(AxisPen, plotArea.Left - 3, plotArea.Top + (int)((double) i * ySpace),
-					plotArea.Right, plotArea.Top + (int)((double) i * ySpace));
+				g.DrawLine(AxisPen, plotArea.Left - 3, plotArea.Top + (int)(i * ySpace),
+					plotArea.Right, plotArea.Top + (int)(i * ySpace));
 				Font font = new Font("Verdana", 7, FontStyle.Bold); 
 
 				// The value is rounded to two places and then formatted as a whole number.
 				String yString = Math.Round(MinPlotValue + ((YAxisMarkerCount-i)*vSpace),2).ToString("0")+_suffix;
 				SizeF size = g.MeasureString(yString, font);
-				g.DrawString(yString, font, System.Drawing.Brushes.Black, plotArea.Left - (int) size.Width - 4, plotArea.Top + (int)((double) i * ySpace) - (int)font.Height/2-1);
+				g.DrawString(yString, font, System.Drawing.Brushes.Black, plotArea.Left - (int) size.Width - 4, plotArea.Top + (int)(i * ySpace) - font.Height/2-1);
 				font.Dispose();
 			}
 
@@ -349,7 +349,6 @@ namespace torneTo
 					cpulist.RemoveAt(k);
 				}
 			}
-			CounterSample sample1=new CounterSample();
 			PerformanceCounter cpu = new PerformanceCounter();
 			cpu.CategoryName = "Processor";
 			cpu.CounterName = "% Processor Time";
@@ -359,12 +358,12 @@ namespace torneTo
 			MeasurePoint q;
 			try
 			{
-				sample1=cpu.NextSample();
+				CounterSample sample1=cpu.NextSample();
 				// "% Processor Time" is worked out from the difference between two samples, so the
 				// second sample one second later gives the load over that second.
 				System.Threading.Thread.Sleep(1000);
 				float percentage = CounterSample.Calculate(sample1,cpu.NextSample());
-				q = new MeasurePoint(DateTime.Now,Convert.ToDouble(percentage));
+				q = new MeasurePoint(DateTime.Now,percentage);
 			}
 			finally
 			{
@@ -395,7 +394,7 @@ namespace torneTo
 				DSample.Tables.Add(tExample);
 
 				// Set Options for TimePlot
-				DataView dvExample = (DataView) DSample.Tables[0].DefaultView;
+				DataView dvExample = DSample.Tables[0].DefaultView;
 				ExamplePlot.PlotTitle="";
 				// A fixed 0..100 scale makes getMinMax skip the data scan.
 				ExamplePlot._maxvalue = 100;

@@ -90,7 +90,6 @@ namespace torneTo
 					memorylist.RemoveAt(k);
 				}
 			}
-			CounterSample sample1=new CounterSample();
 			PerformanceCounter memory = new PerformanceCounter();
 			memory.CategoryName = "Memory";
 			memory.CounterName = "Available MBytes";
@@ -99,10 +98,10 @@ namespace torneTo
 			MeasurePoint q;
 			try
 			{
-				sample1=memory.NextSample();
+				CounterSample sample1=memory.NextSample();
 				System.Threading.Thread.Sleep(1000);
 				float percentage = CounterSample.Calculate(sample1,memory.NextSample());
-				q = new MeasurePoint(DateTime.Now,Convert.ToDouble(percentage));
+				q = new MeasurePoint(DateTime.Now,percentage);
 			}
 			finally
 			{
@@ -133,7 +132,7 @@ namespace torneTo
 				DSample.Tables.Add(tExample);
 
 				// Set Options for TimePlot
-				DataView dvExample = (DataView) DSample.Tables[0].DefaultView;
+				DataView dvExample = DSample.Tables[0].DefaultView;
 				double mini = 0;
 				double maxi = 0;
 				// The scan starts from 0, so maxi is never negative and the lower bound stays 0.
