@@ -113,8 +113,7 @@ namespace torneTo
 
 			ServiceObjectModelComponentRepository CompRepo = new ServiceObjectModelComponentRepository();
 			
-			SourceCode.ServiceObjectModel.Server.Repository.Information.ServiceObjectModelServerInformation serverInfo;
-			serverInfo = CompRepo.GetComponentRepository(true, null, RepositoryLoadTypes.All);
+			SourceCode.ServiceObjectModel.Server.Repository.Information.ServiceObjectModelServerInformation serverInfo = CompRepo.GetComponentRepository(true, null, RepositoryLoadTypes.All);
 			
 			foreach(SourceCode.ServiceObjectModel.Server.Repository.Information.ApplicationServer app in serverInfo.ApplicationServers)
 				foreach(SourceCode.ServiceObjectModel.Server.Repository.Information.ApplicationInstance instance in app.Instances)

@@ -101,8 +101,7 @@ namespace SourceCode.Security.Providers.ConnectProvider
 
                 SOMFunctionAPI.SetConnection(cnn, securityToken);
 
-                bool connected = SOMFunctionAPI.TestConnection();
-                return connected;
+                return SOMFunctionAPI.TestConnection();
             }
             catch
             {
@@ -116,9 +115,8 @@ namespace SourceCode.Security.Providers.ConnectProvider
         /// Scans the connectors, destination classes and destinations for the first matching name,
         /// takes its SqlId, then runs the same test connection as the ID overload.
         /// </summary>
-        private bool CheckCredentials(string destinationdata, string UserName, string Password)
+        private bool CheckCredentials(string DestinationDisplayName, string UserName, string Password)
         {
-            string DestinationDisplayName = destinationdata;
             bool connected = false;
             ServiceObjectModelFunctionApi SOMFunctionAPI = null;
             try

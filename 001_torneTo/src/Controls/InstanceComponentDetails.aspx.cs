@@ -78,7 +78,7 @@ namespace torneTo.Controls {
 			{
 				foreach( ApplicationService s in c.Services )
 				{
-					if (s.AccessEnabled == true)
+					if (s.AccessEnabled)
 						running++;
 				}
 			}
@@ -180,8 +180,7 @@ namespace torneTo.Controls {
 								// SqlId as their value, which lbSave_Click converts back to an
 								// int.
 								string name = s.Name+"->"+d.Name;
-								int value = d.SqlId;
-								ListItem item = new ListItem(name, value.ToString());
+								ListItem item = new ListItem(name, d.SqlId.ToString());
 								// Pre-selects the component's current destination by comparing
 								// SqlId.
 								if(dest != null && dest.SqlId == d.SqlId){

@@ -33,12 +33,10 @@ namespace torneTo.Controls {
 		/////////////////////////////////////////
 		protected void Page_Load(object sender, System.EventArgs e) {
     
-			Table Table1;
-			Table1 = new Table();
+			Table Table1 = new Table();
 			Table1.HorizontalAlign = HorizontalAlign.Center;
 			Table1.Width = Unit.Pixel(500);
 			Table1.BorderWidth = Unit.Pixel(0);
-			Table1.CellSpacing = 0;
 			Table1.CellSpacing = 0;
 
 			TableCell tc;
